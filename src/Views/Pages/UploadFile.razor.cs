@@ -11,7 +11,6 @@ using Velranex.Core.Views.Components.General;
 using Velranex.Core.Views.Components.Wizard;
 using Velranex.Core.Views.Layouts;
 using Velranex.Core.Views.ViewLogic;
-using Velranex.Document.Implementations.Validators.PublicDocument;
 using Velranex.Document.Interfaces.Services;
 using Velranex.Document.Models.Languages;
 using Velranex.Document.Models.PublicDocument;
@@ -42,7 +41,7 @@ public class UploadFile : UiElement
     [Inject] private ILocalizationService localizationService { get; set; }
 
     private HashSet<LanguageData> selectedLanguages = new();
-    private PublicDocument publicDocument = new();
+    private Models.PublicDocument.PublicDocument publicDocument = new();
     private HashSet<DirectoryTreeItem> directoryTreeItems = new();
 
     private Wizard wizard;
@@ -160,19 +159,20 @@ public class UploadFile : UiElement
                 content.CloseComponent();
 
                 content.OpenComponent<MudTreeView<DirectoryTreeItem>>(49);
-                content.AddAttribute(50, "Items", directoryTreeItems);
+                content.AddAttribute(50, "Items", directoryTreeItems.ToTreeItemData());
                 content.AddAttribute(51, "Hover", true);
                 content.AddAttribute(52, "SelectedValueChanged",
                     EventCallback.Factory.Create<DirectoryTreeItem>(this, SelectedDirectoryChanged));
                 content.AddAttribute(53, "Color", Color.Success);
                 content.AddAttribute(54, "ServerData",
-                    new Func<DirectoryTreeItem, Task<HashSet<DirectoryTreeItem>>>(LoadServerData));
-                content.AddAttribute(55, "ItemTemplate", new RenderFragment<DirectoryTreeItem>(item => tree =>
+                    new Func<DirectoryTreeItem, Task<IReadOnlyCollection<TreeItemData<DirectoryTreeItem>>>>(async x => (await LoadServerData(x)).ToTreeItemData()));
+                content.AddAttribute(55, "ItemTemplate", new RenderFragment<TreeItemData<DirectoryTreeItem>>(data => tree =>
                 {
+                    var item = data.Value!;
                     tree.OpenComponent<MudTreeViewItem<DirectoryTreeItem>>(56);
                     tree.AddAttribute(57, "Value", item);
                     tree.AddAttribute(58, "LoadingIconColor", Color.Info);
-                    tree.AddAttribute(59, "Items", item.Children);
+                    tree.AddAttribute(59, "Items", item.Children.ToTreeItemData());
                     tree.AddAttribute(60, "Icon", FolderIcon);
                     // Item text is used as a localization key, and an empty string is shown when
                     // no entry exists for it.

@@ -4,7 +4,7 @@
  * only when that node is expanded. Every tree row shows a localized name and optional description;
  * document rows also show the file extension, a readable size and, depending on UI settings,
  * download and delete buttons. Deleting asks for confirmation, calls the service, and on success
- * removes the row from its parent node and reloads that node.
+ * reloads the row's parent node.
  */
 using System;
 using System.Collections.Generic;
@@ -27,6 +27,7 @@ using Velranex.Document.Models.Languages;
 using Velranex.Document.Models.PublicDocument;
 using Velranex.Document.Models.UI;
 using Velranex.Document.Shared;
+using Velranex.Document.Views.Helpers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -99,13 +100,13 @@ namespace Velranex.Document.Views.Pages
                     paperBuilder.OpenComponent<MudTreeView<OptionallyDescribedEntity>>(7);
                     // MudTreeView calls ServerData with the expanded node to fetch its children,
                     // which routes into the entity overload of LoadServerData.
-                    paperBuilder.AddAttribute(8, "ServerData", new Func<OptionallyDescribedEntity, Task<HashSet<OptionallyDescribedEntity>>>(this.LoadServerData));
-                    paperBuilder.AddAttribute(9, "Items", this.TreeItems);
+                    paperBuilder.AddAttribute(8, "ServerData", new Func<OptionallyDescribedEntity, Task<IReadOnlyCollection<TreeItemData<OptionallyDescribedEntity>>>>(async x => (await this.LoadServerData(x)).ToTreeItemData()));
+                    paperBuilder.AddAttribute(9, "Items", this.TreeItems.ToTreeItemData());
                     paperBuilder.AddAttribute(10, "Hover", (object)true);
                     paperBuilder.AddAttribute(11, "Width", "100%");
                     // Every node, directory or document, is drawn by BuildTreeItem with the node
                     // as the template context.
-                    paperBuilder.AddAttribute(12, "ItemTemplate", (RenderFragment<OptionallyDescribedEntity>)(context => itemBuilder => this.BuildTreeItem(itemBuilder, context)));
+                    paperBuilder.AddAttribute(12, "ItemTemplate", (RenderFragment<TreeItemData<OptionallyDescribedEntity>>)(context => itemBuilder => this.BuildTreeItem(itemBuilder, context.Value!)));
                     paperBuilder.CloseComponent();
                 }));
                 builder.CloseComponent();
@@ -325,10 +326,8 @@ namespace Velranex.Document.Views.Pages
 
                     if (parent is not null)
                     {
-                        // Removing the document from the parent's Items and then reloading the
-                        // parent makes the row disappear without reloading the whole tree.
-                        parent.Items.Remove(document);
-
+                        // Reloading the parent empties its items and loads them again, so the row
+                        // disappears without reloading the whole tree.
                         await parent.ReloadAsync();
                     }
                 }
