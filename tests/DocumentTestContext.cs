@@ -36,7 +36,7 @@ public abstract class DocumentTestContext : BunitContext, IAsyncLifetime
 
     protected IRenderedComponent<MudDialogProvider> Dialogs { get; private set; } = default!;
 
-    protected IEnumerable<string> Toasts => Services.GetRequiredService<ISnackbar>().ShownSnackbars.Select(x => x.Message);
+    protected IEnumerable<string?> Toasts => Services.GetRequiredService<ISnackbar>().ShownSnackbars.Select(x => x.Message);
 
     protected string Location => Services.GetRequiredService<NavigationManager>().Uri;
 
