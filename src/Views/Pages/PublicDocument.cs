@@ -273,7 +273,7 @@ namespace Velranex.Document.Views.Pages
                 directories = directories.Concat(documents);
             }
 
-            // Materializing into a HashSet matches the type MudTreeView expects for Items and
+            // Materializing into a HashSet gives the set that is wrapped as MudTreeView's Items and
             // ServerData results.
             return directories.ToHashSet();
         }
