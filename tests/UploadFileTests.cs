@@ -58,13 +58,12 @@ public class UploadFileTests : DocumentTestContext
         GoNext();
         page.FindComponents<MudButton>().Single(x => x.Markup.Contains("Upload file")).Find("button").Click();
 
-        page.WaitForAssertion(() => Assert.Equal(["Done successfully"], Toasts));
+        page.WaitForAssertion(() => Assert.DoesNotContain("tax.pdf", page.Markup));
+        Assert.Same(page.FindComponents<WizardStep>()[0].Instance, page.FindComponent<Wizard>().Instance.ActiveStep);
+        Assert.Equal(["Done successfully"], Toasts);
         var document = Assert.Single(await Query<Models.PublicDocument.PublicDocument>("publicdocument"));
         Assert.Equal(("Tax form", tax, DocumentStatus.Completed), (document.Name["en"], document.ParentDirectoryId, document.Status));
         Assert.Equal(FileBytes, await BackEnd.GetByteArrayAsync($"publicdocument/{document.EntryId}/file"));
-        var wizard = page.FindComponent<Wizard>().Instance;
-        Assert.Same(page.FindComponents<WizardStep>()[0].Instance, wizard.ActiveStep);
-        Assert.DoesNotContain("tax.pdf", page.Markup);
     }
 
     [Fact]

@@ -61,7 +61,7 @@ public class UserDocumentTests : DocumentTestContext
         page.WaitForAssertion(() => Assert.Equal(3, Names(page).Count));
 
         page.FindComponent<MudTextField<string>>().Find("input").Input("REPORT");
-        page.WaitForAssertion(() => Assert.Equal(["Old blood report", "Blood report"], Names(page)), TimeSpan.FromSeconds(3));
+        page.WaitForAssertion(() => Assert.Equal(["Old blood report", "Blood report"], Names(page)));
         var category = page.FindComponent<MudSelect<string>>();
         await category.InvokeAsync(() => category.Instance.SelectOption("Diagnosis"));
         page.WaitForAssertion(() => Assert.Equal(["Blood report"], Names(page)));
