@@ -61,10 +61,21 @@ public class PublicDocumentTests : DocumentTestContext
     public async Task Download_is_disabled_until_the_document_is_completed()
     {
         var forms = await CreateForms();
-        await Create("publicdocument", new { Name = new { en = "Draft" }, MimeType = "application/pdf", ParentDirectoryId = forms - 2, Status = "Pending" });
+        await Create("publicdocument", new { Name = new { en = "Draft" }, ParentDirectoryId = forms - 2, Status = "Pending" });
         var page = RenderExpandedForms();
 
         page.WaitForAssertion(() => Assert.Equal([false, true], page.FindAll("button[title=Download]").Select(x => x.HasAttribute("disabled"))));
+    }
+
+    [Fact]
+    public async Task A_document_of_a_type_without_a_known_extension_is_listed_with_an_empty_type()
+    {
+        var forms = await CreateForms();
+        var notes = await Create("publicdocument", new { Name = new { en = "Notes" }, ParentDirectoryId = forms - 2 });
+        await Upload("publicdocument", notes, "plain notes"u8.ToArray(), "application/x-notes");
+        var page = RenderExpandedForms();
+
+        page.WaitForAssertion(() => Assert.Contains("Notes", page.FindAll(".mud-treeview-group .mud-treeview-item")[2].TextContent));
     }
 
     [Fact]

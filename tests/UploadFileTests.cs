@@ -67,6 +67,27 @@ public class UploadFileTests : DocumentTestContext
     }
 
     [Fact]
+    public async Task A_file_over_the_size_cap_picked_after_another_uploads_nothing_under_its_name()
+    {
+        await RenderWizard();
+
+        SelectFile();
+        page.WaitForAssertion(() => Assert.Contains("17 bytes", page.Markup));
+        Assert.Throws<IOException>(() => page.FindComponent<InputFile>()
+            .UploadFiles(InputFileContent.CreateFromBinary(new byte[512001], "big.pdf", contentType: "application/pdf")));
+        GoNext();
+        SelectTax();
+        page.WaitForAssertion(() => Assert.Contains("Selected: Tax", page.Markup));
+        GoNext();
+        TypeName("Big form");
+        GoNext();
+        await page.FindComponents<MudButton>().Single(x => x.Markup.Contains("Upload file")).Find("button").ClickAsync(new());
+
+        Assert.Empty(Toasts);
+        Assert.Empty(await Query<Models.PublicDocument.PublicDocument>("publicdocument"));
+    }
+
+    [Fact]
     public async Task Next_stays_closed_until_a_file_a_directory_and_a_valid_name_are_given()
     {
         await RenderWizard();

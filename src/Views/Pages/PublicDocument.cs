@@ -175,8 +175,9 @@ namespace Velranex.Document.Views.Pages
                     {
                         infoBuilder.OpenComponent<MudText>(40);
                         // The file type shown is the extension mapped from the document's MIME
-                        // type by the MimeTypes library.
-                        infoBuilder.AddAttribute(41, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(42, MimeTypes.MimeTypeMap.GetExtension(document.MimeType, true))));
+                        // type by the MimeTypes library; it stays empty for a document without a
+                        // file yet or of a type that the library doesn't know.
+                        infoBuilder.AddAttribute(41, "ChildContent", (RenderFragment)(textBuilder => textBuilder.AddContent(42, MimeTypes.MimeTypeMap.GetExtension(document.MimeType ?? string.Empty, false))));
                         infoBuilder.CloseComponent();
 
                         infoBuilder.OpenComponent<MudText>(44);

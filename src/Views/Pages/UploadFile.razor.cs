@@ -348,9 +348,12 @@ public class UploadFile : UiElement
     private Task SelectFile(InputFileChangeEventArgs e)
     {
         selectedFile = e.File;
-        // Caps the readable size at 512000 bytes; reading a larger file through this stream
-        // throws. The stream is opened here, when the file is picked, and kept open until the
-        // upload in step 4 reads it.
+        // Caps the readable size at 512000 bytes; opening a larger file throws. The stream is
+        // opened here, when the file is picked, and kept open until the upload in step 4 reads it.
+        // The stream of an earlier pick is disposed and cleared first, so that a file over the cap
+        // leaves no earlier file's bytes to be uploaded under its name.
+        selectedFileStream?.Dispose();
+        selectedFileStream = null;
         selectedFileStream = selectedFile.OpenReadStream(512000);
 
         if (selectedFile != null)
@@ -377,36 +380,42 @@ public class UploadFile : UiElement
         // saved.
         isLoading = true;
 
-        // The document record must exist before its file can be stored, because the upload is
-        // keyed by the EntryId this call returns. If the record comes back null, nothing is
-        // uploaded.
-        var savedPublicDocument = await publicDocumentService.Create(publicDocument);
+        try
+        {
+            // The document record must exist before its file can be stored, because the upload is
+            // keyed by the EntryId this call returns. If the record comes back null, nothing is
+            // uploaded.
+            var savedPublicDocument = await publicDocumentService.Create(publicDocument);
 
-        if (savedPublicDocument == null) 
-            return;
+            if (savedPublicDocument == null) 
+                return;
 
-        var mimeType = selectedFile.ContentType;
+            var mimeType = selectedFile.ContentType;
 
-        // The stream passed here is the one opened in SelectFile. The MIME type is the one the
-        // browser reported for the file.
-        var (docId, isSuccess) = await publicDocumentService.UploadPublicDocument(selectedFileStream, mimeType,
-            savedPublicDocument.EntryId);
+            // The stream passed here is the one opened in SelectFile. The MIME type is the one the
+            // browser reported for the file.
+            var (docId, isSuccess) = await publicDocumentService.UploadPublicDocument(selectedFileStream, mimeType,
+                savedPublicDocument.EntryId);
 
-        isLoading = false;
-
-        if (!docId.HasValue || !isSuccess) 
-            return;
+            if (!docId.HasValue || !isSuccess) 
+                return;
         
-        popupService.ShowToast<CoreLanguageModel>(ToastType.Success, x => x.General.Success);
+            popupService.ShowToast<CoreLanguageModel>(ToastType.Success, x => x.General.Success);
         
-        // After a successful upload, the wizard returns to its first step and the file and folder
-        // choices are cleared. CanGoForward then blocks steps 1 and 2 again until new choices are
-        // made.
-        wizard?.Reset();
+            // After a successful upload, the wizard returns to its first step and the file and folder
+            // choices are cleared. CanGoForward then blocks steps 1 and 2 again until new choices are
+            // made.
+            wizard?.Reset();
 
-        selectedDirectory = null;
-        selectedFile = null;
-        selectedFileStream = null;
+            selectedDirectory = null;
+            selectedFile = null;
+            selectedFileStream = null;
+        }
+        finally
+        {
+            // Cleared however the method leaves, also when the record or the file isn't saved.
+            isLoading = false;
+        }
     }
 
     /// <summary>
