@@ -1,3 +1,4 @@
+using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
@@ -43,6 +44,18 @@ public class UploadFileTests : DocumentTestContext
             input.Input(text);
     }
 
+    /// <summary>Goes from the picked file through the directory Tax and the given name to the upload button.</summary>
+    private IElement GoToUploadButton(string name)
+    {
+        GoNext();
+        SelectTax();
+        page.WaitForAssertion(() => Assert.Contains("Selected: Tax", page.Markup));
+        GoNext();
+        TypeName(name);
+        GoNext();
+        return page.FindComponents<MudButton>().Single(x => x.Markup.Contains("Upload file")).Find("button");
+    }
+
     [Fact]
     public async Task Upload_creates_the_document_in_the_chosen_directory_stores_its_file_and_returns_to_step_one()
     {
@@ -50,13 +63,7 @@ public class UploadFileTests : DocumentTestContext
 
         SelectFile();
         page.WaitForAssertion(() => Assert.Contains("17 bytes", page.Markup));
-        GoNext();
-        SelectTax();
-        page.WaitForAssertion(() => Assert.Contains("Selected: Tax", page.Markup));
-        GoNext();
-        TypeName("Tax form");
-        GoNext();
-        page.FindComponents<MudButton>().Single(x => x.Markup.Contains("Upload file")).Find("button").Click();
+        GoToUploadButton("Tax form").Click();
 
         page.WaitForAssertion(() => Assert.DoesNotContain("tax.pdf", page.Markup));
         Assert.Same(page.FindComponents<WizardStep>()[0].Instance, page.FindComponent<Wizard>().Instance.ActiveStep);
@@ -75,13 +82,7 @@ public class UploadFileTests : DocumentTestContext
         page.WaitForAssertion(() => Assert.Contains("17 bytes", page.Markup));
         Assert.Throws<IOException>(() => page.FindComponent<InputFile>()
             .UploadFiles(InputFileContent.CreateFromBinary(new byte[512001], "big.pdf", contentType: "application/pdf")));
-        GoNext();
-        SelectTax();
-        page.WaitForAssertion(() => Assert.Contains("Selected: Tax", page.Markup));
-        GoNext();
-        TypeName("Big form");
-        GoNext();
-        await page.FindComponents<MudButton>().Single(x => x.Markup.Contains("Upload file")).Find("button").ClickAsync(new());
+        await GoToUploadButton("Big form").ClickAsync(new());
 
         Assert.Empty(Toasts);
         Assert.Empty(await Query<Models.PublicDocument.PublicDocument>("publicdocument"));
