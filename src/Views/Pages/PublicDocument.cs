@@ -43,13 +43,13 @@ namespace Velranex.Document.Views.Pages
     public class PublicDocument : UiElement
     {
         /// <summary>
-        /// SVG markup strings passed as the Icon parameter; iconPath is used both for the page
+        /// SVG markup strings passed as the Icon parameter; documentIcon is used both for the page
         /// header and for every document row.
         /// </summary>
-        private const string iconPath = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 2c-1.1 0-1.99.9-1.99 2L4 20c0 1.1.89 2 1.99 2H18c1.1 0 2-.9 2-2V8l-6-6H6zm7 7V3.5L18.5 9H13z\"/>";
+        private const string documentIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 2c-1.1 0-1.99.9-1.99 2L4 20c0 1.1.89 2 1.99 2H18c1.1 0 2-.9 2-2V8l-6-6H6zm7 7V3.5L18.5 9H13z\"/>";
         private const string folderIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M10 4H4c-1.1 0-1.99.9-1.99 2L2 18c0 1.1.9 2 2 2h16c1.1 0 2-.9 2-2V8c0-1.1-.9-2-2-2h-8l-2-2z\"/>";
         private const string downloadIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M5,20h14v-2H5V20z M19,9h-4V3H9v6H5l7,7L19,9z\"/></g>";
-        private const string folderDelete = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
+        private const string deleteIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
 
         [Inject]
         private PopupService popupService { get; set; }
@@ -89,7 +89,7 @@ namespace Velranex.Document.Views.Pages
                 // between renders; they must stay constant per call site and must not be computed.
                 builder.OpenComponent<ContentHeader>(0);
                 builder.AddAttribute(1, "HeaderText", localization.GetString<DocumentLanguageModel>(x => x.Menu.PublicDocument));
-                builder.AddAttribute(2, "Icon", iconPath);
+                builder.AddAttribute(2, "Icon", documentIcon);
                 builder.AddAttribute(3, "Class", "pa-2 my-2");
                 builder.CloseComponent();
 
@@ -124,15 +124,15 @@ namespace Velranex.Document.Views.Pages
             builder.AddAttribute(15, "IconColor", Color.Info);
             // Directories get the folder icon and are the only expandable nodes, so child loading
             // never runs for a document.
-            builder.AddAttribute(16, "Icon", (context is PublicDocumentDirectory) ? folderIcon : iconPath);
+            builder.AddAttribute(16, "Icon", (context is PublicDocumentDirectory) ? folderIcon : documentIcon);
             builder.AddAttribute(17, "CanExpand", (object)(context is PublicDocumentDirectory));
             // The body template receives the MudTreeViewItem itself, which is passed on so a
             // delete can locate and refresh the item's parent.
-            builder.AddAttribute(18, "BodyContent", (RenderFragment<MudTreeViewItem<OptionallyDescribedEntity>>)(thisList => bodyBuilder => this.BuildTreeItemBody(bodyBuilder, context, thisList)));
+            builder.AddAttribute(18, "BodyContent", (RenderFragment<MudTreeViewItem<OptionallyDescribedEntity>>)(treeViewItem => bodyBuilder => this.BuildTreeItemBody(bodyBuilder, context, treeViewItem)));
             builder.CloseComponent();
         }
 
-        private void BuildTreeItemBody(RenderTreeBuilder builder, OptionallyDescribedEntity context, MudTreeViewItem<OptionallyDescribedEntity> thisList)
+        private void BuildTreeItemBody(RenderTreeBuilder builder, OptionallyDescribedEntity context, MudTreeViewItem<OptionallyDescribedEntity> treeViewItem)
         {
             builder.OpenComponent<MudStack>(19);
             builder.AddAttribute(20, "Row", (object)true);
@@ -221,12 +221,12 @@ namespace Velranex.Document.Views.Pages
                                                                            UiOperation.public_delete))
                     {
                         rowBuilder.OpenComponent<MudIconButton>(60);
-                        rowBuilder.AddAttribute(61, "Icon", folderDelete);
+                        rowBuilder.AddAttribute(61, "Icon", deleteIcon);
                         rowBuilder.AddAttribute(62, "Size", Size.Small);
                         rowBuilder.AddAttribute(63, "Title", localization.GetString<CoreLanguageModel>(x => x.General.Delete));
                         rowBuilder.AddAttribute(64, "Variant", Variant.Filled);
                         rowBuilder.AddAttribute(65, "Color", Color.Error);
-                        rowBuilder.AddAttribute(66, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => await this.DeleteDocument(thisList, document)));
+                        rowBuilder.AddAttribute(66, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => await this.DeleteDocument(treeViewItem, document)));
                         rowBuilder.CloseComponent();
                     }
                 }

@@ -51,7 +51,7 @@ public class UploadFile : UiElement
     /// </summary>
     private WizardStep activestep;
     private LanguageSelector languageSelector;
-    private LocalizedStringInput queryNameInput;
+    private LocalizedStringInput nameInput;
     
     private IBrowserFile selectedFile = null;
     private Stream selectedFileStream = null;
@@ -189,10 +189,10 @@ public class UploadFile : UiElement
             // Step 3: name and description
             steps.OpenComponent<WizardStep>(65);
             steps.AddAttribute(66, "Description", localizationService.GetString<DocumentLanguageModel>(x => x.Dialogs.Data));
-            // queryNameInput is set only by the reference capture after the first render, so it is
+            // nameInput is set only by the reference capture after the first render, so it is
             // null at first and the step stays blocked. The name input is Required, so the step
             // opens only once the input reports valid.
-            steps.AddAttribute(67, "CanGoForward", queryNameInput != null && queryNameInput.IsValid());
+            steps.AddAttribute(67, "CanGoForward", nameInput != null && nameInput.IsValid());
             steps.AddAttribute(68, "ChildContent", new RenderFragment(content =>
             {
                 content.OpenComponent<MudStack>(69);
@@ -233,7 +233,7 @@ public class UploadFile : UiElement
                             cascade.AddAttribute(93, "Value", publicDocument.Name);
                             cascade.AddAttribute(94, "ValueChanged",
                                 EventCallback.Factory.Create<LocalizedString>(this, value => publicDocument.Name = value));
-                            cascade.AddComponentReferenceCapture(95, reference => queryNameInput = (LocalizedStringInput)reference);
+                            cascade.AddComponentReferenceCapture(95, reference => nameInput = (LocalizedStringInput)reference);
                             cascade.CloseComponent();
                         }));
                         cell.CloseComponent();
