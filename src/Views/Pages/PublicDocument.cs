@@ -102,7 +102,7 @@ namespace Velranex.Document.Views.Pages
                     // which routes into the entity overload of LoadServerData.
                     paperBuilder.AddAttribute(8, "ServerData", new Func<OptionallyDescribedEntity, Task<IReadOnlyCollection<TreeItemData<OptionallyDescribedEntity>>>>(async x => (await this.LoadServerData(x)).ToTreeItemData()));
                     paperBuilder.AddAttribute(9, "Items", this.TreeItems.ToTreeItemData());
-                    paperBuilder.AddAttribute(10, "Hover", (object)true);
+                    paperBuilder.AddAttribute(10, "Hover", true);
                     paperBuilder.AddAttribute(11, "Width", "100%");
                     // Every node, directory or document, is drawn by BuildTreeItem with the node
                     // as the template context.
@@ -125,7 +125,7 @@ namespace Velranex.Document.Views.Pages
             // Directories get the folder icon and are the only expandable nodes, so child loading
             // never runs for a document.
             builder.AddAttribute(16, "Icon", (context is PublicDocumentDirectory) ? folderIcon : documentIcon);
-            builder.AddAttribute(17, "CanExpand", (object)(context is PublicDocumentDirectory));
+            builder.AddAttribute(17, "CanExpand", context is PublicDocumentDirectory);
             // The body template receives the MudTreeViewItem itself, which is passed on so a
             // delete can locate and refresh the item's parent.
             builder.AddAttribute(18, "BodyContent", (RenderFragment<MudTreeViewItem<OptionallyDescribedEntity>>)(treeViewItem => bodyBuilder => this.BuildTreeItemBody(bodyBuilder, context, treeViewItem)));
@@ -135,15 +135,15 @@ namespace Velranex.Document.Views.Pages
         private void BuildTreeItemBody(RenderTreeBuilder builder, OptionallyDescribedEntity context, MudTreeViewItem<OptionallyDescribedEntity> treeViewItem)
         {
             builder.OpenComponent<MudStack>(19);
-            builder.AddAttribute(20, "Row", (object)true);
-            builder.AddAttribute(21, "Justify", (Justify?)Justify.FlexEnd);
-            builder.AddAttribute(22, "AlignItems", (AlignItems?)AlignItems.Center);
+            builder.AddAttribute(20, "Row", true);
+            builder.AddAttribute(21, "Justify", Justify.FlexEnd);
+            builder.AddAttribute(22, "AlignItems", AlignItems.Center);
             builder.AddAttribute(23, "Class", "flex-grow-1 py-4");
             builder.AddAttribute(24, "ChildContent", (RenderFragment)(rowBuilder =>
             {
                 rowBuilder.OpenComponent<MudStack>(25);
                 rowBuilder.AddAttribute(26, "Class", "flex-grow-1");
-                rowBuilder.AddAttribute(27, "Spacing", (object)0);
+                rowBuilder.AddAttribute(27, "Spacing", 0);
                 rowBuilder.AddAttribute(28, "ChildContent", (RenderFragment)(nameBuilder =>
                 {
                     nameBuilder.OpenComponent<MudText>(29);
@@ -170,7 +170,7 @@ namespace Velranex.Document.Views.Pages
                 {
                     rowBuilder.OpenComponent<MudStack>(36);
                     rowBuilder.AddAttribute(37, "Class", "flex-grow-1");
-                    rowBuilder.AddAttribute(38, "Spacing", (object)0);
+                    rowBuilder.AddAttribute(38, "Spacing", 0);
                     rowBuilder.AddAttribute(39, "ChildContent", (RenderFragment)(infoBuilder =>
                     {
                         infoBuilder.OpenComponent<MudText>(40);
@@ -209,7 +209,7 @@ namespace Velranex.Document.Views.Pages
                         // The button stays visible but disabled until the document status is
                         // Completed; for example, any status other than Completed gives Disabled =
                         // true.
-                        rowBuilder.AddAttribute(57, "Disabled", (object)(!(document.Status == DocumentStatus.Completed)));
+                        rowBuilder.AddAttribute(57, "Disabled", document.Status != DocumentStatus.Completed);
                         rowBuilder.AddAttribute(58, "Title", localization.GetString<CoreLanguageModel>(x => x.General.Download));
                         rowBuilder.AddAttribute(59, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async () => await this.DownloadDocument(context.EntryId)));
                         rowBuilder.CloseComponent();
@@ -240,9 +240,7 @@ namespace Velranex.Document.Views.Pages
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            var items = await this.LoadServerData((int?)null);
-
-            this.TreeItems = items;
+            this.TreeItems = await this.LoadServerData((int?)null);
         }
 
         /// <summary>

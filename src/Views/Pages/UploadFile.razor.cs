@@ -94,7 +94,7 @@ public class UploadFile : UiElement
             steps.AddAttribute(10, "ChildContent", new RenderFragment(content =>
             {
                 content.OpenComponent<MudStack>(11);
-                content.AddAttribute(12, "AlignItems", (AlignItems?)AlignItems.Center);
+                content.AddAttribute(12, "AlignItems", AlignItems.Center);
                 content.AddAttribute(13, "ChildContent", new RenderFragment(stack =>
                 {
                     stack.OpenComponent<InputFile>(14);
@@ -143,7 +143,7 @@ public class UploadFile : UiElement
             steps.AddAttribute(39, "ChildContent", new RenderFragment(content =>
             {
                 content.OpenComponent<MudStack>(40);
-                content.AddAttribute(41, "AlignItems", (AlignItems?)AlignItems.Center);
+                content.AddAttribute(41, "AlignItems", AlignItems.Center);
                 content.AddAttribute(42, "ChildContent", new RenderFragment(stack =>
                 {
                     stack.OpenComponent<MudText>(43);
@@ -196,7 +196,7 @@ public class UploadFile : UiElement
             steps.AddAttribute(68, "ChildContent", new RenderFragment(content =>
             {
                 content.OpenComponent<MudStack>(69);
-                content.AddAttribute(70, "AlignItems", (AlignItems?)AlignItems.Center);
+                content.AddAttribute(70, "AlignItems", AlignItems.Center);
                 content.AddAttribute(71, "ChildContent", new RenderFragment(stack =>
                 {
                     stack.OpenComponent<LanguageSelector>(72);
@@ -277,8 +277,8 @@ public class UploadFile : UiElement
                 content.CloseComponent();
 
                 content.OpenComponent<MudStack>(117);
-                content.AddAttribute(118, "Justify", (Justify?)Justify.Center);
-                content.AddAttribute(119, "AlignItems", (AlignItems?)AlignItems.Center);
+                content.AddAttribute(118, "Justify", Justify.Center);
+                content.AddAttribute(119, "AlignItems", AlignItems.Center);
                 content.AddAttribute(120, "ChildContent", new RenderFragment(stack =>
                 {
                     stack.OpenComponent<MudText>(121);
@@ -390,11 +390,9 @@ public class UploadFile : UiElement
             if (savedPublicDocument == null) 
                 return;
 
-            var mimeType = selectedFile.ContentType;
-
             // The stream passed here is the one opened in SelectFile. The MIME type is the one the
             // browser reported for the file.
-            var (docId, isSuccess) = await publicDocumentService.UploadPublicDocument(selectedFileStream, mimeType,
+            var (docId, isSuccess) = await publicDocumentService.UploadPublicDocument(selectedFileStream, selectedFile.ContentType,
                 savedPublicDocument.EntryId);
 
             if (!docId.HasValue || !isSuccess) 
